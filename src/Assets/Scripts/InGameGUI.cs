@@ -694,6 +694,7 @@ public class InGameGUI : MonoBehaviour {
 					}
 													
 					if (PlayerActions.Count > 0) {
+						actionGUIScript.DrawActionGUI(MonsterObject, monsterScript.BarHeightOffset, PlayerActions.Count, PlayerActions);
 					}
 				}
 				
@@ -711,6 +712,7 @@ public class InGameGUI : MonoBehaviour {
 					}
 
 					if (PlayerActions.Count > 0) {
+						actionGUIScript.DrawActionGUI(MonsterObject, 1.0f, PlayerActions.Count, PlayerActions);
 					}
 				}
 				
@@ -734,6 +736,7 @@ public class InGameGUI : MonoBehaviour {
 					}
 					
 					if (PlayerActions.Count > 0) {
+						actionGUIScript.DrawActionGUI(TreasureChestObject, 1.2f, PlayerActions.Count, PlayerActions);
 					}
 				}
 				
@@ -753,6 +756,7 @@ public class InGameGUI : MonoBehaviour {
 					}
 					
 					if (PlayerActions.Count > 0) {
+						actionGUIScript.DrawActionGUI(BreakableObject, 1.2f, PlayerActions.Count, PlayerActions);
 					}
 				}
 			}

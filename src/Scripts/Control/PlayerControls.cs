@@ -848,7 +848,7 @@ public class PlayerControls : MonoBehaviour
 					}
 					else
 					{
-						if (switchScript.AnimationState == LeverState.idle)
+						if (switchScript.AnimationState == (int)LeverState.idle)
 						{
 							LookAtTarget(TargetObject);
 							switchScript.FlipSwitch();
@@ -1184,7 +1184,7 @@ public class PlayerControls : MonoBehaviour
 				
 				StopWalking();
 				
-				if (switchScript.AnimationState == LeverState.idle)
+				if (switchScript.AnimationState == (int)LeverState.idle)
 				{
 					LookAtTarget(TargetObject);
 					switchScript.FlipSwitch();
