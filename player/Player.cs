@@ -91,6 +91,7 @@ public class Player
 	{
 		Host.PressButton(button);
 		Host.Frame();
+		Host.Frame();
 	}
 
 	public void Wait(float seconds)

@@ -341,9 +341,6 @@ public static class Scenes
 		chest.InventoryListParameter[2] = 1;
 		Place(Altar(), room00, -2, 0, -2);
 		Breakable barrel = Barrel(room00, -2, 0);
-		GameObject fountain = Place(Obj("Healing Fountain"), room00, 2, 0, 2);
-		Model(fountain, "Fountain");
-		fountain.AddComponent<HealingFountain>().HealSpeed = 1f;
 
 		GameObject lockedDoor = GameObject.Find("Dungeon/Corridors/Corridor horizontal 0, 0/Door East/Portal");
 		lockedDoor.GetComponent<PortalManager>().State = DoorState.locked;
@@ -355,6 +352,9 @@ public static class Scenes
 		manager.Switches = new Lever[] { lever };
 
 		Shooter(room11, 10, 13);
+		GameObject fountain = Place(Obj("Healing Fountain"), room11, 13, 0, 11);
+		Model(fountain, "Fountain");
+		fountain.AddComponent<HealingFountain>().HealSpeed = 1f;
 		GameObject deadGuy = Place(Obj("Dead Guard"), room11, 14, 0, 10);
 		Model(deadGuy, "Dead Guard");
 		Anim(deadGuy, "dead", 1f, false);
@@ -464,8 +464,8 @@ public static class Scenes
 	{
 		GameObject door = Obj(name);
 		Model(Obj("Wall", door), "Door Wall");
-		GameObject portal = Obj("Portal", door, 0, 0, -0.05f);
-		Box(portal, DoorLayer, new Vector3(0, 1.25f, 0), new Vector3(1, 2.5f, 0.1f));
+		GameObject portal = Obj("Portal", door);
+		Box(portal, DoorLayer, new Vector3(0, 1.25f, -0.15f), new Vector3(1, 2.5f, 0.3f));
 		Model(portal, "Door");
 		Anim(portal, "open", 1f, false);
 		Sound(portal, Clip("Door Open"));

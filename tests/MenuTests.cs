@@ -1,0 +1,40 @@
+using UnityEngine;
+using Xunit;
+
+// Jobs 1 and 2: the main menu and the credits (MainMenuGUI, Credits)
+public class MenuTests
+{
+	[Fact]
+	public void MainMenu()
+	{
+		Game game = new Game("MainMenu");
+		Assert.True(game.Shows("New Game"));
+		Assert.False(game.Shows("Continue"));
+
+		game.ClickOn("New Game");
+		game.Wait(1.2f);
+		Assert.True(game.Shows("OK"));
+		game.ClickOn("OK");
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		game.Wait(2.5f);
+		Assert.Equal("Level1", Application.loadedLevelName);
+
+		game.Player.Load("MainMenu");
+		game.ClickOn("Quit");
+		Assert.True(Host.QuitRequested);
+	}
+
+	[Fact]
+	public void Credits()
+	{
+		Game game = new Game("MainMenu");
+		game.ClickOn("Credits");
+		Assert.True(game.Shows("a game by"));
+		game.Press("Menu / Close");
+		Assert.False(game.Shows("a game by"));
+		Assert.True(game.Shows("New Game"));
+
+		game.Player.Load("Credits");
+		Assert.True(game.Shows("A\nB\nC\n"));
+	}
+}
