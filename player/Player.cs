@@ -123,7 +123,8 @@ public class Player
 		if (found != null) return found;
 		foreach (GameObject go in Host.Objects)
 		{
-			if (go.name == name) return go;
+			string path = Path(go);
+			if (path == name || path.EndsWith("/" + name)) return go;
 		}
 		return null;
 	}

@@ -79,7 +79,7 @@ public class Game
 	public void ClickDoor(string doorPath)
 	{
 		Transform portal = Object(doorPath + "/Portal").transform;
-		Vector3 p = portal.position - 0.2f * portal.forward;
+		Vector3 p = portal.position - 0.1f * portal.forward;
 		Tile(p.x, p.z);
 	}
 

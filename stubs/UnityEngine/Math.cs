@@ -101,7 +101,16 @@ namespace UnityEngine
 		{
 			double qx = q.x, qy = q.y, qz = q.z, qw = q.w;
 			double tx = 2 * (qy * v.z - qz * v.y), ty = 2 * (qz * v.x - qx * v.z), tz = 2 * (qx * v.y - qy * v.x);
-			return new Vector3((float)(v.x + qw * tx + (qy * tz - qz * ty)), (float)(v.y + qw * ty + (qz * tx - qx * tz)), (float)(v.z + qw * tz + (qx * ty - qy * tx)));
+			double rx = v.x + qw * tx + (qy * tz - qz * ty), ry = v.y + qw * ty + (qz * tx - qx * tz), rz = v.z + qw * tz + (qx * ty - qy * tx);
+			// Float noise of a quarter turn: an axis stays an axis
+			double len = Math.Sqrt((double)v.x * v.x + (double)v.y * v.y + (double)v.z * v.z), eps = 1e-6 * len;
+			if (Math.Abs(rx) < eps) rx = 0;
+			if (Math.Abs(ry) < eps) ry = 0;
+			if (Math.Abs(rz) < eps) rz = 0;
+			if (ry == 0 && rz == 0) rx = Math.Sign(rx) * len;
+			else if (rx == 0 && rz == 0) ry = Math.Sign(ry) * len;
+			else if (rx == 0 && ry == 0) rz = Math.Sign(rz) * len;
+			return new Vector3((float)rx, (float)ry, (float)rz);
 		}
 
 		public static bool operator ==(Quaternion a, Quaternion b) { return Math.Abs(Dot(a, b)) > 0.999999f; }
