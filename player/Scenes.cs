@@ -168,7 +168,7 @@ public static class Scenes
 	{
 		GameObject go = Obj(name);
 		go.tag = "Monster";
-		Box(go, MonsterLayer, new Vector3(0, 0.9f, 0), new Vector3(0.98f, 1.8f, 0.98f));
+		Box(go, MonsterLayer, new Vector3(0, 0.9f, 0), new Vector3(1, 1.8f, 1));
 		Model(go, name);
 		Anim(go, "idle", 2f, true, "walk", 1f, true, "attack", 1f, false, "attack2", 1.2f, false, "hit", 0.4f, false, "die", 1f, false, "dead", 1f, false);
 		AudioSource left = Sound(go);
@@ -375,9 +375,12 @@ public static class Scenes
 		}
 		else
 		{
-			rooms.Add(room10);
-			roomEvents.Add(EventType.disablesaving);
-			roomParameters.Add(0);
+			if (level == 9)
+			{
+				rooms.Add(room10);
+				roomEvents.Add(EventType.disablesaving);
+				roomParameters.Add(0);
+			}
 			rooms.Add(room10);
 			roomEvents.Add(EventType.dialogtext);
 			roomParameters.Add(5);
@@ -478,7 +481,7 @@ public static class Scenes
 	{
 		GameObject go = Place(Obj(state == TreasureChestState.locked ? "Locked Chest" : "Treasure Chest"), room, x, 0, z);
 		go.tag = "TreasureChest";
-		Box(go, ChestLayer, new Vector3(0, 0.4f, 0), new Vector3(0.98f, 0.8f, 0.98f));
+		Box(go, ChestLayer, new Vector3(0, 0.4f, 0), new Vector3(1, 0.8f, 1));
 		Model(go, "Chest");
 		Anim(go, "open", 1f, false);
 		Sound(go, Clip("Chest Open"));
@@ -494,7 +497,7 @@ public static class Scenes
 	{
 		GameObject altar = Obj("Altar");
 		altar.tag = "Altar";
-		Box(altar, AltarLayer, new Vector3(0, 0.5f, 0), new Vector3(0.98f, 1, 0.98f));
+		Box(altar, AltarLayer, new Vector3(0, 0.5f, 0), new Vector3(1, 1, 1));
 		Model(altar, "Altar");
 		altar.AddComponent<Altar>();
 		return altar;
@@ -504,7 +507,7 @@ public static class Scenes
 	{
 		GameObject barrel = Place(Obj("Barrel"), room, x, 0, z);
 		barrel.tag = "Breakable";
-		Box(barrel, BreakableLayer, new Vector3(0, 0.5f, 0), new Vector3(0.98f, 1, 0.98f));
+		Box(barrel, BreakableLayer, new Vector3(0, 0.5f, 0), new Vector3(1, 1, 1));
 		Sound(barrel, Clip("Barrel Break"));
 		GameObject whole = Obj("Barrel Model", barrel);
 		Model(whole, "Barrel");
@@ -528,7 +531,7 @@ public static class Scenes
 	{
 		GameObject leverObject = Place(Obj("Lever"), room, -2, 0, 14);
 		leverObject.tag = "Switch";
-		Box(leverObject, SwitchLayer, new Vector3(0, 0.5f, 0), new Vector3(0.98f, 1, 0.98f));
+		Box(leverObject, SwitchLayer, new Vector3(0, 0.5f, 0), new Vector3(1, 1, 1));
 		Model(leverObject, "Lever Base");
 		GameObject handle = Obj("Lever Handle", leverObject, 0, 0.5f, 0);
 		Model(handle, "Lever Handle");

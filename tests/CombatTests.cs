@@ -1,0 +1,251 @@
+using UnityEngine;
+using System.Linq;
+using Xunit;
+
+// Jobs 6, 7 and 18: combat, the action icons, the boss levels (InGameGUI, PlayerControls, Monster, ActionGUI,
+// CombatActionGUI, EndBossLevelEvents), and the rules of damage, armor, action points and turns they rest on
+public class CombatTests
+{
+	static Monster Skeleton { get { return Game.Get<Monster>("Skeleton"); } }
+	static Monster Boss { get { return Game.Get<Monster>("Rosswode the Mighty"); } }
+
+	// Clicks a monster where it stands and lets the blow land
+	static void Strike(Game game, Monster monster)
+	{
+		Vector3 p = monster.transform.position;
+		game.Tile(p.x, p.z);
+		game.Wait(2.5f);
+	}
+
+	// Clicks the dwarf: ends his turn
+	static void EndTurn(Game game)
+	{
+		game.Tile(Game.DwarfTile.x, Game.DwarfTile.z);
+	}
+
+	static int Count(string texture)
+	{
+		return Host.Screen.Count(r => r.Texture == texture);
+	}
+
+	// A level from a fresh save: the start chest's gold buys this blessing at the altar, the dwarf enters the
+	// monsters' room and plays the card from the inventory on his first turn
+	static Game Blessed(int level, string card)
+	{
+		Game game = Game.Level(level);
+		game.OpenStartChest();
+		game.Tile(0, -2);
+		game.Wait(2);
+		game.Tile(-2, -2);
+		game.Wait(1.5f);
+		game.ClickOn(card);
+		game.ClickOn("Back");
+		game.GoThrough("Dungeon/Rooms/Room 0, 0/Door East");
+		game.GoThrough("Dungeon/Corridors/Corridor horizontal 0, 0/Door East");
+		game.Press("Submit");
+		game.Press("Inventory");
+		game.ClickOn(card);
+		game.Press("Inventory");
+		return game;
+	}
+
+	[Fact]
+	public void Combat()
+	{
+		Game game = Game.Level(1);
+		game.EnterSkeletonRoom();
+		Assert.True(Game.Gui.CombatMode);
+		Assert.Equal(GameModeOption.playerturn, Game.Gui.GameMode);
+		Assert.Equal(3, Count("Action Point Icon"));
+
+		// Three tiles to the skeleton use up his points: the skeleton strikes twice for 2
+		Strike(game, Skeleton);
+		game.Wait(2);
+		Assert.Equal(new Vector3(12, 0, 1), Game.DwarfTile);
+		Assert.Equal(6f, Game.Dwarf.HealthPoints);
+		Assert.Equal(GameModeOption.playerturn, Game.Gui.GameMode);
+		Assert.Equal(3, Game.Dwarf.ActionPoints);
+
+		// A click on the dwarf ends his turn; with points left his axes' armor takes 1 off each strike
+		EndTurn(game);
+		Assert.Equal(GameModeOption.monsterturn, Game.Gui.GameMode);
+		game.Wait(4);
+		Assert.Equal(4f, Game.Dwarf.HealthPoints);
+
+		// Two axes: 6 less the skeleton's shield 1 takes its 5; it drops its gold and its first item
+		Monster skeleton = Skeleton;
+		Strike(game, skeleton);
+		Assert.Equal(MonsterState.dead, skeleton.State);
+		Assert.Equal(470, Game.Dwarf.Gold);
+		Assert.Contains(InventoryItem.key, Game.Dwarf.InventoryList);
+		Assert.Equal(new[] { InventoryItem.healingpotion }, skeleton.InventoryList);
+		Assert.False(Game.Gui.CombatMode);
+
+		// Level 5's hall: his points spent between the guard and Rosswode, the dwarf dies and the level reloads
+		game = Game.Level(5);
+		game.EnterSkeletonRoom();
+		game.Tile(11, 0);
+		game.Wait(1);
+		game.Tile(10, 0);
+		game.Wait(1);
+		game.Tile(11, 0);
+		game.Wait(8);
+		Assert.True(game.Shows("Level 5: the hall of Rosswode the Mighty."));
+		Assert.Equal(new Vector3(-2, 0, 1), Game.DwarfTile);
+		Assert.Equal(10f, Game.Dwarf.HealthPoints);
+	}
+
+	[Fact]
+	public void ActionIcons()
+	{
+		Game game = Game.Level(1);
+		game.EnterSkeletonRoom();
+		Strike(game, Skeleton);
+		game.Wait(2);
+
+		// His turn again, the skeleton in reach: the attack button stands over it
+		GUIRecord icon = game.Shown("Dual Attack Icon");
+		Vector3 over = Camera.main.WorldToScreenPoint(Skeleton.transform.position);
+		Assert.True(icon != null && icon.Rect.x < over.x && over.x < icon.Rect.x + icon.Rect.width);
+		game.ClickOn("Dual Attack Icon");
+		game.Wait(2);
+		Assert.Equal(MonsterState.dead, Skeleton.State);
+		Assert.Equal(new Vector3(12, 0, 1), Game.DwarfTile);
+	}
+
+	[Fact]
+	public void BossLevels()
+	{
+		Game game = Game.Level(5);
+		game.EnterSkeletonRoom();
+		AudioSource music = Game.Object("MusicSource").audio;
+		game.Tile(11, 0);
+		game.Wait(1);
+
+		// 6 less his shield 1: below 75 % Rosswode teleports out of the hall
+		Monster boss = Boss;
+		Strike(game, boss);
+		Assert.Equal(7, boss.HealthPoints);
+		Assert.Equal("Room 1, 1", boss.transform.parent.name);
+		Assert.False(boss.gameObject.active);
+
+		// The guards fall: the music fades
+		Strike(game, Game.Get<Monster>("Guard"));
+		game.Wait(4);
+		Assert.True(music.isPlaying);
+		Strike(game, Skeleton);
+		game.Press("Submit");
+		game.GoThrough("Dungeon/Rooms/Room 1, 0/Door North");
+		game.GoThrough("Dungeon/Corridors/Corridor vertical 1, 0/Door North");
+		Assert.False(music.isPlaying);
+
+		// He comes to the dwarf; 6 less his shield: below 25 % back to the hall
+		EndTurn(game);
+		game.Wait(4);
+		game.Tile(13, 10);
+		game.Wait(1);
+		Strike(game, boss);
+		Assert.Equal(2, boss.HealthPoints);
+		Assert.Equal("Room 1, 0", boss.transform.parent.name);
+		game.GoThrough("Dungeon/Rooms/Room 1, 1/Door South");
+		game.GoThrough("Dungeon/Corridors/Corridor vertical 1, 0/Door South");
+		EndTurn(game);
+		game.Wait(4);
+		Strike(game, boss);
+
+		// His death: the outro; OK saves, fades to black and loads level 6
+		Assert.True(game.Shows("Rosswode flees down the icy stairs. Gresh follows him into the snow."));
+		game.Press("Submit");
+		Assert.Equal(5, PlayerPrefs.GetInt("Current Level"));
+		Assert.Equal(Game.Dwarf.Gold, PlayerPrefs.GetInt("Player Gold"));
+		game.Wait(0.5f);
+		Assert.True(Game.Object("Fade To Black Plane").renderer.material.color.a > 0.5f);
+		Assert.Equal("Level5", Application.loadedLevelName);
+		game.Wait(1);
+		Assert.Equal("Level6", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void DamageAndArmor()
+	{
+		// Deflect takes 3 off the first strike only; a vampire heals by what it strikes, up to 2; a monster's shield
+		// takes 1 off a blow while it has a point (the designer's Vampire and damage set on the skeleton)
+		Game game = Blessed(1, "Deflect");
+		Monster skeleton = Skeleton;
+		skeleton.Vampire = true;
+		skeleton.AttackDamage = 4;
+		skeleton.ReceiveDamage(null, 5);
+		Assert.Equal(1, skeleton.HealthPoints);
+		Strike(game, skeleton);
+		game.Wait(2);
+		Assert.Equal(5f, Game.Dwarf.HealthPoints);
+		Assert.Equal(4, skeleton.HealthPoints);
+		Assert.False(Game.Dwarf.DeflectActive);
+
+		// Stoneskin takes 1 off every strike; the locked chest's shield gives a load-out of armor 3
+		game = Blessed(1, "Stoneskin");
+		Strike(game, Skeleton);
+		game.Wait(2);
+		Assert.Equal(8f, Game.Dwarf.HealthPoints);
+		Strike(game, Skeleton);
+		game.Press("Submit");
+		game.Wait(1);
+		game.Tile(10, 2);
+		game.Wait(3);
+		game.Press("Submit");
+		Assert.Equal(PlayerLoadOut.axeshield, Game.Dwarf.LoadOut);
+		Assert.Equal(1f, Game.Dwarf.ReceiveDamage(null, 4, false));
+
+		// Focus adds 1 to his blows, warcry 3 to one: Rosswode (12, shield 1) measures them
+		game = Blessed(5, "Focus");
+		game.Tile(11, 0);
+		game.Wait(1);
+		Strike(game, Boss);
+		Assert.Equal(6, Boss.HealthPoints);
+		Assert.True(Game.Dwarf.FocusActive);
+		game = Blessed(5, "Warcry");
+		game.Tile(11, 0);
+		game.Wait(1);
+		Strike(game, Boss);
+		Assert.Equal(4, Boss.HealthPoints);
+		Assert.False(Game.Dwarf.WarcryActive);
+	}
+
+	[Fact]
+	public void ActionPointsAndTurns()
+	{
+		Game game = Game.Level(5);
+		game.EnterSkeletonRoom();
+		Assert.Equal(3, Count("Action Point Icon"));
+
+		// A tile costs a point, there and back
+		game.Tile(10, 1);
+		game.Wait(1);
+		game.Tile(10, 0);
+		game.Wait(1);
+		Assert.Equal(1, Game.Dwarf.ActionPoints);
+		Assert.Equal(1, Count("Action Point Icon"));
+
+		// His turn ended with a point left: the skeleton, blocked by Rosswode, ends its turn after a step; the guard
+		// and Rosswode strike once each, his axes' armor 1 taking off while he has a point, a point a strike
+		EndTurn(game);
+		game.Wait(5);
+		Assert.Equal(new Vector3(13, 0, 0), Skeleton.transform.position);
+		Assert.Equal(6f, Game.Dwarf.HealthPoints);
+		Assert.Equal(GameModeOption.playerturn, Game.Gui.GameMode);
+		Assert.Equal(3, Game.Dwarf.ActionPoints);
+
+		// An attack costs a point, the potion one, a tile one; none left ends his turn
+		Strike(game, Game.Get<Monster>("Guard"));
+		Assert.Equal(2, Game.Dwarf.ActionPoints);
+		game.Press("Inventory");
+		game.ClickOn("Healing Potion");
+		game.Press("Inventory");
+		Assert.Equal(10f, Game.Dwarf.HealthPoints);
+		Assert.Equal(1, Game.Dwarf.ActionPoints);
+		game.Tile(10, 1);
+		game.Wait(0.5f);
+		Assert.Equal(new Vector3(10, 0, 1), Game.DwarfTile);
+		Assert.Equal(GameModeOption.monsterturn, Game.Gui.GameMode);
+	}
+}
