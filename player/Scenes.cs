@@ -15,6 +15,8 @@ public static class Scenes
 	{
 		if (registered) return;
 		registered = true;
+		// The project's physics settings: fireballs pass through each other
+		Physics.IgnoreLayerCollision(18, 18);
 		Host.AddScene(0, "MainMenu", MainMenu);
 		for (int i = 1; i <= Levels; i++)
 		{
@@ -586,6 +588,7 @@ public static class Scenes
 		for (int i = 0; i < 2; i++)
 		{
 			GameObject fireball = Obj("Fireball " + (i + 1), shooterObject, 0, 0.1f, 0);
+			fireball.transform.localEulerAngles = Vector3.zero;
 			Model(fireball, "Fireball");
 			Box(fireball, 18, Vector3.zero, new Vector3(0.3f, 0.3f, 0.3f));
 			fireball.AddComponent<Rigidbody>().useGravity = false;

@@ -34,7 +34,24 @@ public class MenuTests
 		Assert.False(game.Shows("a game by"));
 		Assert.True(game.Shows("New Game"));
 
+		// The names roll up; at their end the menu is back
+		game.ClickOn("Credits");
+		game.Wait(3);
+		Assert.True(game.Shows("New Game"));
+
 		game.Player.Load("Credits");
 		Assert.True(game.Shows("A\nB\nC\n"));
+	}
+
+	[Fact]
+	public void CreditsRollOnTheStartAfterTheLastBoss()
+	{
+		PlayerPrefs.DeleteAll();
+		PlayerPrefs.SetInt("ShowCredits", 1);
+		Game game = new Game("MainMenu", false);
+		Assert.True(game.Shows("a game by"));
+		game.Wait(3);
+		Assert.True(game.Shows("New Game"));
+		Assert.Equal(0, PlayerPrefs.GetInt("ShowCredits"));
 	}
 }

@@ -137,11 +137,12 @@ namespace UnityEngine
 	public class ParticleEmitter : Component
 	{
 		public bool enabled = true;
-		public bool emit;
+		public bool emit = true;
 		public int particleCount { get; private set; }
 		public void Emit() { particleCount++; }
 		public void Emit(int count) { particleCount += count; }
-		public void Simulate(float deltaTime) { }
+		// Fast-forwards the emitter: while it emits, ten particles a second
+		public void Simulate(float deltaTime) { if (emit) particleCount += Mathf.Max(1, Mathf.RoundToInt(10 * deltaTime)); }
 		internal override void CopyFrom(Component src, Cloner c) { ParticleEmitter s = (ParticleEmitter)src; enabled = s.enabled; emit = s.emit; }
 	}
 

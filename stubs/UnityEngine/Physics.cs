@@ -72,6 +72,16 @@ namespace UnityEngine
 		public const int DefaultRaycastLayers = ~4;
 		public const int AllLayers = ~0;
 
+		// The project's layer collision matrix: pairs of layers whose colliders don't touch
+		static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+		public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
+		{
+			var key = layer1 < layer2 ? (layer1, layer2) : (layer2, layer1);
+			if (ignore) ignoredLayers.Add(key); else ignoredLayers.Remove(key);
+		}
+		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignoredLayers.Contains(layer1 < layer2 ? (layer1, layer2) : (layer2, layer1)); }
+
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask); }
@@ -180,7 +190,7 @@ namespace UnityEngine
 				if (a.go.GetComponent<Rigidbody>() is null) continue;
 				foreach (Collider b in cols)
 				{
-					if (ReferenceEquals(a.go, b.go)) continue;
+					if (ReferenceEquals(a.go, b.go) || GetIgnoreLayerCollision(a.go.layer, b.go.layer)) continue;
 					var key = a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
 					if (now.Contains(key) || !Overlap(a, b)) continue;
 					now.Add(key);
