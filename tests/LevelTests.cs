@@ -158,8 +158,15 @@ public class LevelTests
 	[Fact]
 	public void LevelEvents()
 	{
+		// Entering Room 1, 0: its tutorial text, and the game waits, combat or not
 		Game game = Game.Level(1);
-		game.EnterSkeletonRoom();
+		game.OpenStartChest();
+		game.GoThrough("Dungeon/Rooms/Room 0, 0/Door East");
+		game.GoThrough("Dungeon/Corridors/Corridor horizontal 0, 0/Door East");
+		Assert.True(game.Shows("Monsters! Click one to walk up to it and attack. Moving and attacking cost action points; click your dwarf to end the turn."));
+		Assert.Equal(GameModeOption.paused, Game.Gui.GameMode);
+		game.Press("Submit");
+		Assert.Equal(GameModeOption.playerturn, Game.Gui.GameMode);
 		Assert.True(Game.Get<LevelEvents>("LevelEvents").RoomEventDone[0]);
 
 		// To Room 2, 1 by the north: its event ends the level and the next one loads

@@ -32,6 +32,16 @@ public class TutorialManager : MonoBehaviour {
         }
 	}
 
+    // Update is called once per frame
+    void Update () {
+
+        // The game waits while the text shows (combat may start behind it).
+        if (showTutorial && (inGameGUIScript.GameMode == GameModeOption.play || inGameGUIScript.GameMode == GameModeOption.playerturn || inGameGUIScript.GameMode == GameModeOption.monsterturn)) {
+            resumeGameMode = inGameGUIScript.GameMode;
+            inGameGUIScript.SetGameMode(GameModeOption.paused);
+        }
+    }
+
     public void ShowTutorial(int tutorialNumber) {
         currentTutorial = tutorialNumber;
         showTutorial = true;
