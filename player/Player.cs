@@ -50,6 +50,10 @@ public class Player
 		{
 			return "Not a number: " + line + "\n";
 		}
+		catch (ArgumentException e)
+		{
+			return e.Message + "\n";
+		}
 		return Output();
 	}
 
@@ -70,6 +74,7 @@ public class Player
 	// A click where the camera shows the ground point (x, 0, z)
 	public void Tile(float x, float z)
 	{
+		if (Camera.main == null) throw new ArgumentException("No camera shows the ground in this scene");
 		Vector3 point = Camera.main.WorldToScreenPoint(new Vector3(x, 0, z));
 		Click(point.x, Screen.height - point.y);
 	}
