@@ -20,7 +20,6 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return prefs.ContainsKey(key); }
 		public static void DeleteKey(string key) { prefs.Remove(key); }
 		public static void DeleteAll() { prefs.Clear(); }
-		public static void Save() { }
 	}
 
 	public struct Resolution
@@ -45,12 +44,8 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Host.Log.Add(message == null ? "Null" : message.ToString()); }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 	}
 
 	public static class Resources
@@ -146,5 +141,4 @@ namespace UnityEngine
 		internal override void CopyFrom(Component src, Cloner c) { ParticleEmitter s = (ParticleEmitter)src; enabled = s.enabled; emit = s.emit; }
 	}
 
-	public class ParticleRenderer : Renderer { }
 }
