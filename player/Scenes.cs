@@ -349,6 +349,7 @@ public static class Scenes
 
 		Monster skeleton = Place(Monster("Skeleton", 5, 2, 150, InventoryItem.key, InventoryItem.healingpotion).gameObject, room10, 13, 0, 1).GetComponent<Monster>();
 		TreasureChest lockedChest = Chest(room10, 10, 2, TreasureChestState.locked, 100, InventoryItem.shield);
+		Barrel(room10, 10, -2);
 
 		Lever lever = Lever(room01, level % 2 == 1 ? LeverType.verticaltranslate : LeverType.rotation);
 		manager.Switches = new Lever[] { lever };

@@ -83,7 +83,11 @@ public class ActionGUI : MonoBehaviour
 							break;
 					
 						case PlayerAction.pickupitem:
-							
+							if (parentObject.tag=="Monster" && i < monsterScript.InventoryList.Count) {
+								gameObject.GetComponent<InGameGUI>().SpawnItem(parentObject, monsterScript.InventoryList[i], monsterScript.InventoryListParameter[i]);
+								monsterScript.InventoryList.RemoveAt(i);
+								monsterScript.InventoryListParameter.RemoveAt(i);
+							}
 							break;
 				
 						case PlayerAction.unlocktreasurechest:

@@ -100,17 +100,41 @@ public class CombatTests
 	{
 		Game game = Game.Level(1);
 		game.EnterSkeletonRoom();
-		Strike(game, Skeleton);
+
+		// His last point takes him beside the barrel with none left to strike: the Break icon stays over it into his
+		// next turn, and a click on it breaks the barrel
+		game.Tile(11, 0);
+		game.Wait(1);
+		game.Tile(10, 0);
+		game.Wait(1);
+		game.Tile(10, -2);
+		game.Wait(6);
+		Breakable barrel = Game.Get<Breakable>("Room 1, 0/Barrel");
+		Assert.False(barrel.Broken);
+		game.ClickOn("Break Icon");
 		game.Wait(2);
+		Assert.True(barrel.Broken);
 
 		// His turn again, the skeleton in reach: the attack button stands over it
+		Strike(game, Skeleton);
+		game.Wait(2);
 		GUIRecord icon = game.Shown("Dual Attack Icon");
 		Vector3 over = Camera.main.WorldToScreenPoint(Skeleton.transform.position);
 		Assert.True(icon != null && icon.Rect.x < over.x && over.x < icon.Rect.x + icon.Rect.width);
 		game.ClickOn("Dual Attack Icon");
 		game.Wait(2);
 		Assert.Equal(MonsterState.dead, Skeleton.State);
-		Assert.Equal(new Vector3(12, 0, 1), Game.DwarfTile);
+		Assert.Equal(new Vector3(12, 0, -1), Game.DwarfTile);
+
+		// It handed him its key; a click on it shows the potion it still holds, a click on that takes it
+		game.Press("Submit");
+		game.Wait(1);
+		game.Tile(13, -1);
+		game.Wait(1);
+		game.ClickOn("Healing Potion Icon");
+		Assert.Empty(Skeleton.InventoryList);
+		Assert.Empty(Skeleton.InventoryListParameter);
+		Assert.Equal(2, Game.Dwarf.InventoryListCounter[Game.Dwarf.InventoryList.IndexOf(InventoryItem.healingpotion)]);
 	}
 
 	[Fact]
@@ -226,11 +250,11 @@ public class CombatTests
 		Assert.Equal(1, Game.Dwarf.ActionPoints);
 		Assert.Equal(1, Count("Action Point Icon"));
 
-		// His turn ended with a point left: the skeleton, blocked by Rosswode, ends its turn after a step; the guard
+		// His turn ended with a point left: the skeleton, blocked by Rosswode, ends its turn after two steps; the guard
 		// and Rosswode strike once each, his axes' armor 1 taking off while he has a point, a point a strike
 		EndTurn(game);
 		game.Wait(5);
-		Assert.Equal(new Vector3(13, 0, 0), Skeleton.transform.position);
+		Assert.Equal(new Vector3(11, 0, 1), Skeleton.transform.position);
 		Assert.Equal(6f, Game.Dwarf.HealthPoints);
 		Assert.Equal(GameModeOption.playerturn, Game.Gui.GameMode);
 		Assert.Equal(3, Game.Dwarf.ActionPoints);

@@ -35,7 +35,7 @@ public class GeneratorTests
 			Vector3 size = room.transform.FindChild("Room " + room.GetComponent<RoomManager>().RoomNumber + " Collision Object").localScale;
 			Assert.InRange(size.x, generator.MinRoomSize, generator.MaxRoomSize - 1);
 		}
-		Assert.Equal("Werewolf in Room 2, 1", GameObject.FindGameObjectsWithTag("Monster")[0].name);
+		Assert.Contains(GameObject.FindGameObjectsWithTag("Monster"), monster => monster.name == "Werewolf in Room 2, 1");
 
 		generator.ResetDungeon();
 		Assert.Empty(GameObject.FindGameObjectsWithTag("Room"));
@@ -67,9 +67,14 @@ public class GeneratorTests
 		Assert.True(Game.Object("Dungeon/Minimap/Corridor vertical 0, 0").renderer.enabled);
 		Assert.False(Game.Object("Dungeon/Minimap/Room 0, 1").renderer.enabled);
 
+		game.GoThrough("Dungeon/Corridors/Corridor vertical 0, 0/Door North");
+		Assert.True(Game.Object("Dungeon/Minimap/Room 0, 1/Door East").renderer.enabled);
+
+		// After the reload the found room shows with its doors' tiles, the rooms not found stay hidden
 		game = Game.Level(1, false);
 		Assert.True(Game.Object("Dungeon/Minimap/Corridor vertical 0, 0").renderer.enabled);
-		Assert.False(Game.Object("Dungeon/Minimap/Room 0, 1").renderer.enabled);
+		Assert.True(Game.Object("Dungeon/Minimap/Room 0, 1/Door East").renderer.enabled);
+		Assert.False(Game.Object("Dungeon/Minimap/Room 1, 1").renderer.enabled);
 		game = Game.Level(2, false);
 		Assert.False(Game.Object("Dungeon/Minimap/Corridor vertical 0, 0").renderer.enabled);
 	}

@@ -45,7 +45,7 @@ public class ObjectTests
 		Assert.Equal(PlayerState.attack, Game.Dwarf.State);
 		game.Wait(1.5f);
 		Assert.True(barrel.Broken);
-		Assert.Null(Player.FindObject("Barrel Model"));
+		Assert.Null(Player.FindObject("Room 0, 0/Barrel/Barrel Model"));
 		Assert.True(barrel.collider == null);
 		Assert.True(Game.Object("Barrel/Barrel Pieces").active);
 		Assert.Contains(barrel.Loot, barrel.LootList);
@@ -93,6 +93,7 @@ public class ObjectTests
 		game.ClickOn("Stoneskin");
 		Assert.Equal(20, Game.Dwarf.Gold);
 		Assert.Equal(new[] { BattleCard.stoneskin }, Game.Dwarf.BattleCardList);
+		Assert.Equal(20, PlayerPrefs.GetInt("Player Gold"));
 		game.ClickOn("Back");
 		Assert.Equal(GameModeOption.play, Game.Gui.GameMode);
 		Assert.False(game.Shows("Choose Your Blessing"));

@@ -176,7 +176,7 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return Host.scene.Where(g => !g.destroyed && g.tagName == tag && g.activeInHierarchy).ToArray(); }
+		public static GameObject[] FindGameObjectsWithTag(string tag) { return Host.scene.Where(g => !g.destroyed && g.tagName == tag && g.activeInHierarchy).Reverse().ToArray(); }
 	}
 
 	public class Component : Object

@@ -577,6 +577,14 @@ public class InGameGUI : MonoBehaviour {
 			}
 		
 		}
+		
+		if (BreakableObject != null) {
+			float distanceBreakable = Vector3.Distance(playerObject.transform.position, BreakableObject.transform.position);
+			
+			if (distanceBreakable < 1.05f) {
+				actionGUIRect = calculateRect(BreakableObject, 1.2f, iconCount);
+			}
+		}
 
 		return actionGUIRect;
 	}

@@ -708,6 +708,7 @@ public class PlayerControls : MonoBehaviour
 					}
 				
 					breakableScript = TargetObject.GetComponent<Breakable>();
+					inGameGUIScript.SetTargetBreakable(TargetObject);
 				
 					if (Vector3.Distance(transform.position, TargetObject.transform.position) > 1.0f)
 					{
@@ -1780,8 +1781,8 @@ public class PlayerControls : MonoBehaviour
 	{
 		if (Gold >= 300)
 		{
-			PickUpBattleCard (spawnObject, ItemID);
 			Gold -= 300;
+			PickUpBattleCard (spawnObject, ItemID);
 		}
 	}
 
