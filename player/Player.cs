@@ -38,8 +38,12 @@ public class Player
 				case "load": Load(rest); break;
 				case "inspect": return Inspect(rest);
 				case "objects": return Objects();
+				case "set":
+					if (words.Length < 4) throw new IndexOutOfRangeException();
+					Set(string.Join(" ", words, 1, words.Length - 3), words[words.Length - 2], words[words.Length - 1]);
+					break;
 				case "quit": return null;
-				default: return "Unknown command: " + words[0] + " (click X Y, tile X Z, drag X1 Y1 X2 Y2, press BUTTON, wait SECONDS, load SCENE, inspect NAME, objects, quit)\n";
+				default: return "Unknown command: " + words[0] + " (click X Y, tile X Z, drag X1 Y1 X2 Y2, press BUTTON, wait SECONDS, load SCENE, inspect NAME, objects, set NAME FIELD VALUE, quit)\n";
 			}
 		}
 		catch (IndexOutOfRangeException)
@@ -110,6 +114,31 @@ public class Player
 		Host.Frame();
 	}
 
+	// Sets a public field of the named object's component that has it, as the inspector does, and runs a frame
+	public void Set(string name, string field, string value)
+	{
+		GameObject go = FindObject(name);
+		if (go == null) throw new ArgumentException("No object named " + name);
+		foreach (Component component in go.GetComponents<Component>())
+		{
+			FieldInfo info = component.GetType().GetField(field, BindingFlags.Public | BindingFlags.Instance);
+			if (info == null) continue;
+			object converted;
+			try
+			{
+				converted = info.FieldType.IsEnum ? Enum.Parse(info.FieldType, value, true) : Convert.ChangeType(value, info.FieldType, CultureInfo.InvariantCulture);
+			}
+			catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException || e is OverflowException)
+			{
+				throw new ArgumentException(value + " does not fit " + field + " (" + info.FieldType.Name + ")");
+			}
+			info.SetValue(component, converted);
+			Host.Frame();
+			return;
+		}
+		throw new ArgumentException("No component of " + name + " has a public field " + field);
+	}
+
 	// The log lines since the last command, then the last frame's screen
 	public string Output()
 	{
@@ -169,6 +198,7 @@ public class Player
 
 	static string Show(object value)
 	{
+		if (value is Material material && material) return "\"" + material.name + "\" color=" + material.color;
 		if (value is UnityEngine.Object unityObject) return unityObject ? "\"" + unityObject.name + "\"" : "null";
 		if (value == null) return "null";
 		if (value is string s) return "\"" + s + "\"";

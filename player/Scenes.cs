@@ -8,7 +8,7 @@ public static class Scenes
 	public const int Levels = 9;
 
 	// The seed each level's dungeon was generated with (index = level)
-	public static int[] Seeds = { 0, 1231, 1002, 1003, 1374, 1025, 1926, 1557, 1008, 1059 };
+	public static int[] Seeds = { 0, 1231, 1002, 1003, 1374, 1025, 1926, 1557, 1008, 1072 };
 	static bool registered;
 
 	public static void Register()
@@ -103,6 +103,7 @@ public static class Scenes
 		menu.PlayerScript = dwarf.GetComponent<PlayerControls>();
 		menu.DwarfAnimationParent = dwarfParent;
 		menu.audioSource = new AudioSource[] { confirm, cancel };
+		menu.CreditsTime = 40f;
 		menu.IntroText = "Gresh the dwarf wakes in a cell deep under the mountain. The Red Fangs took his clan's gold and threw him in their prison. He will take it back, room by room.";
 
 		Tracks(false, false, "Title Theme");
@@ -313,7 +314,8 @@ public static class Scenes
 		generator.MinimapParentObject = Obj("Minimap", dungeon);
 		generator.maxHorRooms = 3;
 		generator.maxVerRooms = 2;
-		generator.MinRoomSize = 5;
+		// The boss teleports half a tile from a room's centre: his levels' rooms are of even size, so he lands on a tile
+		generator.MinRoomSize = bossLevel ? 6 : 5;
 		generator.MaxRoomSize = 7;
 		Prefabs(generator);
 
@@ -375,6 +377,9 @@ public static class Scenes
 			rooms.Add(room21);
 			roomEvents.Add(EventType.endoflevel);
 			roomParameters.Add(level + 1);
+			rooms.Add(room11);
+			roomEvents.Add(EventType.fademusic);
+			roomParameters.Add(0);
 		}
 		else
 		{
@@ -385,20 +390,33 @@ public static class Scenes
 				roomParameters.Add(0);
 			}
 			rooms.Add(room10);
+			roomEvents.Add(EventType.cutscene);
+			roomParameters.Add(1);
+			rooms.Add(room10);
 			roomEvents.Add(EventType.dialogtext);
 			roomParameters.Add(5);
 			rooms.Add(room10);
 			roomEvents.Add(EventType.playmusic);
-			roomParameters.Add(1);
+			roomParameters.Add(level == 5 ? 1 : 2);
 		}
 		levelEvents.Rooms = rooms.ToArray();
 		levelEvents.RoomEvents = roomEvents.ToArray();
 		levelEvents.RoomEventParameters = roomParameters.ToArray();
 		levelEvents.RoomEventDone = new bool[rooms.Count];
-		levelEvents.Monsters = new GameObject[] { skeleton.gameObject };
-		levelEvents.MonsterEvents = new EventType[] { EventType.tutorialtext };
-		levelEvents.MonsterEventParameters = new int[] { 1 };
-		levelEvents.MonsterEventDone = new bool[1];
+		List<GameObject> monsters = new List<GameObject> { skeleton.gameObject };
+		List<EventType> monsterEvents = new List<EventType> { EventType.tutorialtext };
+		List<int> monsterParameters = new List<int> { 1 };
+		if (bossLevel)
+		{
+			// The boss's death plays his victory track once
+			monsters.Add(BossFight(level, room10, room20, room11, skeleton).gameObject);
+			monsterEvents.Add(EventType.playmusiconce);
+			monsterParameters.Add(level == 5 ? 2 : 3);
+		}
+		levelEvents.Monsters = monsters.ToArray();
+		levelEvents.MonsterEvents = monsterEvents.ToArray();
+		levelEvents.MonsterEventParameters = monsterParameters.ToArray();
+		levelEvents.MonsterEventDone = new bool[monsters.Count];
 		levelEvents.TreasureChests = new GameObject[] { chest.gameObject, lockedChest.gameObject };
 		levelEvents.ChestEvents = new EventType[] { EventType.tutorialtext, EventType.dialogtext };
 		levelEvents.ChestEventParameters = new int[] { 2, 3 };
@@ -408,7 +426,6 @@ public static class Scenes
 		levelEvents.BreakableEventParameters = new int[] { 4 };
 		levelEvents.BreakableEventDone = new bool[1];
 
-		if (bossLevel) BossFight(level, room10, room20, room11, skeleton);
 
 		// The map view
 		GameObject minimap = Obj("Minimap View");
@@ -539,10 +556,12 @@ public static class Scenes
 		GameObject handle = Obj("Lever Handle", leverObject, 0, 0.5f, 0);
 		Model(handle, "Lever Handle");
 
-		GameObject bridge = Place(Obj("Bridge"), room, 1, type == LeverType.verticaltranslate ? -1 : 0, 13);
-		Box(bridge, AltarLayer, new Vector3(0, -0.05f, 0), new Vector3(1, 0.1f, type == LeverType.verticaltranslate ? 1 : 3));
+		bool rotation = type == LeverType.rotation;
+		GameObject bridge = Place(Obj("Bridge"), room, 1, rotation ? 0 : -1, 13);
+		Box(bridge, AltarLayer, new Vector3(0, -0.05f, 0), new Vector3(rotation ? 3 : 1, 0.1f, 1));
 		Model(bridge, "Bridge");
 		Sound(bridge, Clip("Bridge Moving", 4f));
+		Chasm(room, 1, 13);
 
 		Lever lever = leverObject.AddComponent<Lever>();
 		lever.LeverObject = handle;
@@ -550,22 +569,43 @@ public static class Scenes
 		lever.ActivatedAngle = 45;
 		lever.BridgeObject = bridge;
 		lever.Type = type;
-		lever.BridgeShape = BridgeType.straight;
 		lever.BridgeEndPosition = bridge.transform.localPosition + new Vector3(0, 1, 0);
 		lever.RotateRight = true;
-		if (type == LeverType.verticaltranslate)
+		if (!rotation)
 		{
+			lever.BridgeShape = BridgeType.straight;
 			lever.CollisionPlane1 = Plane(room, "Collision Plane West", 0.5f, 13, false);
 			lever.CollisionPlane2 = Plane(room, "Collision Plane East", 1.5f, 13, false);
 		}
 		else
 		{
-			lever.CollisionPlane1 = Plane(room, "Collision Plane North", 1, 14.5f, true);
-			lever.CollisionPlane2 = Plane(room, "Collision Plane East", 2.5f, 13, false);
-			lever.CollisionPlane3 = Plane(room, "Collision Plane South", 1, 11.5f, true);
-			lever.CollisionPlane4 = Plane(room, "Collision Plane West", -0.5f, 13, false);
+			// Lying along the chasm at 90 and 270 degrees, across it at 0 and 180: the corner shape's planes close the
+			// crossing's west or east side at the first two
+			lever.BridgeShape = BridgeType.corner;
+			lever.BridgeStartRotation = 90;
+			lever.CollisionPlane1 = Plane(room, "Collision Plane North", 1, 13.5f, true);
+			lever.CollisionPlane2 = Plane(room, "Collision Plane East", 1.5f, 13, false);
+			lever.CollisionPlane3 = Plane(room, "Collision Plane South", 1, 12.5f, true);
+			lever.CollisionPlane4 = Plane(room, "Collision Plane West", 0.5f, 13, false);
 		}
 		return lever;
+	}
+
+	// The chasm that the bridge crosses: the room's floor leaves out the bridge's line (x) beside the bridge's tile
+	// (x, z), and the chasm's edges there hold the dwarf back, so only the bridge takes him across
+	static void Chasm(GameObject room, float x, float z)
+	{
+		Transform floor = null;
+		for (int i = 0; i < room.transform.childCount; i++) if (room.transform.GetChild(i).name.StartsWith("Floor ")) floor = room.transform.GetChild(i);
+		float west = floor.position.x - floor.localScale.x / 2, east = floor.position.x + floor.localScale.x / 2;
+		float south = floor.position.z - floor.localScale.z / 2, north = floor.position.z + floor.localScale.z / 2;
+		floor.position = new Vector3((west + x - 0.5f) / 2, 0, floor.position.z);
+		floor.localScale = new Vector3(x - 0.5f - west, 1, north - south);
+		GameObject eastFloor = Place(Obj("Floor East"), room, (x + 0.5f + east) / 2, 0, floor.position.z);
+		Model(eastFloor, "Floor");
+		Box(eastFloor, GroundLayer, new Vector3(0, -0.05f, 0), new Vector3(east - x - 0.5f, 0.1f, north - south));
+		Box(Place(Obj("Chasm South"), room, x, 0, (south + z - 0.5f) / 2), InvisibleColliderLayer, new Vector3(0, 0.5f, 0), new Vector3(1, 1, z - 0.5f - south));
+		Box(Place(Obj("Chasm North"), room, x, 0, (north + z + 0.5f) / 2), InvisibleColliderLayer, new Vector3(0, 0.5f, 0), new Vector3(1, 1, north - z - 0.5f));
 	}
 
 	static GameObject Plane(GameObject room, string name, float x, float z, bool alongX)
@@ -602,7 +642,7 @@ public static class Scenes
 	}
 
 	// Levels 5 and 9: the end boss and his guards in the hall (Room 1, 0), the rooms he teleports to
-	static void BossFight(int level, GameObject hall, GameObject room2, GameObject room3, Monster guard)
+	static Monster BossFight(int level, GameObject hall, GameObject room2, GameObject room3, Monster guard)
 	{
 		Monster guard2 = Place(Monster("Guard", 5, 2, 50).gameObject, hall, 11, 0, -1).GetComponent<Monster>();
 
@@ -637,5 +677,6 @@ public static class Scenes
 			plane.SetActiveRecursively(false);
 			bossEvents.BridgeCollisionPlane = plane;
 		}
+		return boss;
 	}
 }

@@ -81,14 +81,15 @@ public class CombatTests
 		Assert.Equal(new[] { InventoryItem.healingpotion }, skeleton.InventoryList);
 		Assert.False(Game.Gui.CombatMode);
 
-		// Level 5's hall: his points spent between the guard and Rosswode, the dwarf dies and the level reloads
+		// Level 5's hall: his points spent on steps two turns running, the guard and Rosswode strike him dead and the
+		// level reloads
 		game = Game.Level(5);
 		game.EnterSkeletonRoom();
-		game.Tile(11, 0);
-		game.Wait(1);
-		game.Tile(10, 0);
-		game.Wait(1);
-		game.Tile(11, 0);
+		for (int i = 0; i < 6; i++)
+		{
+			game.Tile(i % 2 == 0 ? 10 : 9, 0);
+			game.Wait(i == 2 ? 6 : 1);
+		}
 		game.Wait(8);
 		Assert.True(game.Shows("Level 5: the hall of Rosswode the Mighty."));
 		Assert.Equal(new Vector3(-2, 0, 1), Game.DwarfTile);
@@ -146,16 +147,18 @@ public class CombatTests
 		game.Tile(11, 0);
 		game.Wait(1);
 
-		// 6 less his shield 1: below 75 % Rosswode teleports out of the hall
+		// 6 less his shield 1: below 75 % Rosswode teleports out of the hall, onto a tile of Room 1, 1
 		Monster boss = Boss;
 		Strike(game, boss);
 		Assert.Equal(7, boss.HealthPoints);
 		Assert.Equal("Room 1, 1", boss.transform.parent.name);
+		Assert.Equal(new Vector3(12, 0, 12), boss.transform.position);
 		Assert.False(boss.gameObject.active);
+		game.Wait(4);
 
 		// The guards fall: the music fades
 		Strike(game, Game.Get<Monster>("Guard"));
-		game.Wait(4);
+		game.Wait(1);
 		Assert.True(music.isPlaying);
 		Strike(game, Skeleton);
 		game.Press("Submit");
@@ -171,13 +174,21 @@ public class CombatTests
 		Strike(game, boss);
 		Assert.Equal(2, boss.HealthPoints);
 		Assert.Equal("Room 1, 0", boss.transform.parent.name);
+		Assert.Equal(new Vector3(12, 0, 0), boss.transform.position);
 		game.GoThrough("Dungeon/Rooms/Room 1, 1/Door South");
 		game.GoThrough("Dungeon/Corridors/Corridor vertical 1, 0/Door South");
 		EndTurn(game);
 		game.Wait(4);
-		Strike(game, boss);
+		game.Tile(boss.transform.position.x, boss.transform.position.z);
+		for (int i = 0; i < 60 && boss.HealthPoints > 0; i++) game.Wait(1f / Player.FramesPerSecond);
 
-		// His death: the outro; OK saves, fades to black and loads level 6
+		// His death plays his victory track once, as the level's end fades it
+		Assert.Equal("Victory 1", music.clip.name);
+		Assert.False(music.loop);
+		Assert.True(music.isPlaying);
+		game.Wait(2.5f);
+
+		// The outro; OK saves, fades to black and loads level 6
 		Assert.True(game.Shows("Rosswode flees down the icy stairs. Gresh follows him into the snow."));
 		game.Press("Submit");
 		Assert.Equal(5, PlayerPrefs.GetInt("Current Level"));
@@ -187,6 +198,12 @@ public class CombatTests
 		Assert.Equal("Level5", Application.loadedLevelName);
 		game.Wait(1);
 		Assert.Equal("Level6", Application.loadedLevelName);
+
+		// Level 9's hall: Rosswode's cutscene, and the fight track after the hall's
+		game = Game.Level(9);
+		game.EnterSkeletonRoom();
+		Assert.Contains("Playing cutscene 1.", Host.Log);
+		Assert.Equal("Boss Fight 2", Game.Object("MusicSource").audio.clip.name);
 	}
 
 	[Fact]
@@ -243,33 +260,40 @@ public class CombatTests
 		Assert.Equal(3, Count("Action Point Icon"));
 
 		// A tile costs a point, there and back
-		game.Tile(10, 1);
-		game.Wait(1);
 		game.Tile(10, 0);
+		game.Wait(1);
+		game.Tile(9, 0);
 		game.Wait(1);
 		Assert.Equal(1, Game.Dwarf.ActionPoints);
 		Assert.Equal(1, Count("Action Point Icon"));
 
-		// His turn ended with a point left: the skeleton, blocked by Rosswode, ends its turn after two steps; the guard
-		// and Rosswode strike once each, his axes' armor 1 taking off while he has a point, a point a strike
+		// A click on the dwarf ends his turn: the guard and Rosswode spend theirs coming up beside him
 		EndTurn(game);
 		game.Wait(5);
-		Assert.Equal(new Vector3(11, 0, 1), Skeleton.transform.position);
-		Assert.Equal(6f, Game.Dwarf.HealthPoints);
+		Assert.Equal(new Vector3(9, 0, -1), Game.Get<Monster>("Guard").transform.position);
+		Assert.Equal(new Vector3(10, 0, 0), Boss.transform.position);
+		Assert.Equal(10f, Game.Dwarf.HealthPoints);
 		Assert.Equal(GameModeOption.playerturn, Game.Gui.GameMode);
 		Assert.Equal(3, Game.Dwarf.ActionPoints);
 
-		// An attack costs a point, the potion one, a tile one; none left ends his turn
+		// His turn ended with all his points: the monsters strike, each strike taking a point and, while he has one,
+		// his axes' armor 1
+		EndTurn(game);
+		game.Wait(8);
+		Assert.Equal(3f, Game.Dwarf.HealthPoints);
+		Assert.Equal(GameModeOption.playerturn, Game.Gui.GameMode);
+		Assert.Equal(3, Game.Dwarf.ActionPoints);
+
+		// An attack costs a point, the potion one; none left ends his turn
 		Strike(game, Game.Get<Monster>("Guard"));
 		Assert.Equal(2, Game.Dwarf.ActionPoints);
 		game.Press("Inventory");
 		game.ClickOn("Healing Potion");
 		game.Press("Inventory");
-		Assert.Equal(10f, Game.Dwarf.HealthPoints);
+		Assert.Equal(8f, Game.Dwarf.HealthPoints);
 		Assert.Equal(1, Game.Dwarf.ActionPoints);
-		game.Tile(10, 1);
-		game.Wait(0.5f);
-		Assert.Equal(new Vector3(10, 0, 1), Game.DwarfTile);
+		Strike(game, Boss);
+		Assert.Equal(0, Game.Dwarf.ActionPoints);
 		Assert.Equal(GameModeOption.monsterturn, Game.Gui.GameMode);
 	}
 }

@@ -95,6 +95,26 @@ public class Game
 		Assert.Equal(door.DestinationRoom, Dungeon.ActiveRoomObject);
 	}
 
+	// In Room 0, 1: flips the lever, and once the bridge has risen or turned walks over it to the chasm's east side
+	public void CrossChasm()
+	{
+		Tile(-2, 14);
+		Wait(9);
+		Tile(2, 13);
+		Wait(3);
+		Assert.Equal(new Vector3(2, 0, 13), DwarfTile);
+	}
+
+	// Through Room 0, 1 and over its bridge into Room 1, 1 (shooter, fountain, dead guard, torch)
+	public void EnterFountainRoom()
+	{
+		GoThrough("Dungeon/Rooms/Room 0, 0/Door North");
+		GoThrough("Dungeon/Corridors/Corridor vertical 0, 0/Door North");
+		CrossChasm();
+		GoThrough("Dungeon/Rooms/Room 0, 1/Door East");
+		GoThrough("Dungeon/Corridors/Corridor horizontal 0, 1/Door East");
+	}
+
 	// Opens the chest of the start room and closes the text of its event
 	public void OpenStartChest()
 	{

@@ -148,8 +148,8 @@ public class LevelTests
 		Assert.Equal(TreasureChestState.open, Game.Get<TreasureChest>("Treasure Chest").State);
 		Assert.True(Game.Get<LevelEvents>("LevelEvents").ChestEventDone[0]);
 
-		// The designer's debug view lists the saved data
-		Game.Get<GameDataManager>("GameDataManager").ShowDebug = true;
+		// The debug view, turned on as the inspector does, lists the saved data
+		game.Player.Execute("set GameDataManager ShowDebug true");
 		game.Press("Submit");
 		game.Wait(1.5f);
 		Assert.Contains("Player Gold: 320", Host.Screen.Find(r => r.Text != null && r.Text.StartsWith("Total Play Time")).Text);
@@ -171,10 +171,7 @@ public class LevelTests
 
 		// To Room 2, 1 by the north: its event ends the level and the next one loads
 		game = Game.Level(1);
-		game.GoThrough("Dungeon/Rooms/Room 0, 0/Door North");
-		game.GoThrough("Dungeon/Corridors/Corridor vertical 0, 0/Door North");
-		game.GoThrough("Dungeon/Rooms/Room 0, 1/Door East");
-		game.GoThrough("Dungeon/Corridors/Corridor horizontal 0, 1/Door East");
+		game.EnterFountainRoom();
 		game.GoThrough("Dungeon/Rooms/Room 1, 1/Door East");
 		game.ClickDoor("Dungeon/Corridors/Corridor horizontal 1, 1/Door East");
 		game.Wait(2.5f);
@@ -195,6 +192,13 @@ public class LevelTests
 		Assert.Equal("Level Theme 1", music.audio.clip.name);
 		Assert.True(music.audio.loop);
 		Assert.True(music.audio.isPlaying);
+
+		// Entering Room 1, 1 fades it out over 3 s
+		game.EnterFountainRoom();
+		Assert.InRange(music.audio.volume, 0.01f, 0.9f);
+		Assert.True(music.audio.isPlaying);
+		game.Wait(3);
+		Assert.False(music.audio.isPlaying);
 
 		// The title music fades quickly when a level is loaded from the menu
 		game = new Game("MainMenu");

@@ -34,9 +34,14 @@ public class MenuTests
 		Assert.False(game.Shows("a game by"));
 		Assert.True(game.Shows("New Game"));
 
-		// The names roll up; at their end the menu is back
+		// The backgrounds fade in, the names roll up for about 50 seconds; at their end the menu is back
 		game.ClickOn("Credits");
-		game.Wait(3);
+		Assert.InRange(game.Shown("Credits Background").Alpha, 0.01f, 0.5f);
+		game.Wait(1);
+		Assert.InRange(game.Shown("Credits Background").Alpha, 0.9f, 1f);
+		game.Wait(40);
+		Assert.False(game.Shows("New Game"));
+		game.Wait(10);
 		Assert.True(game.Shows("New Game"));
 
 		game.Player.Load("Credits");
@@ -50,7 +55,7 @@ public class MenuTests
 		PlayerPrefs.SetInt("ShowCredits", 1);
 		Game game = new Game("MainMenu", false);
 		Assert.True(game.Shows("a game by"));
-		game.Wait(3);
+		game.Wait(50);
 		Assert.True(game.Shows("New Game"));
 		Assert.Equal(0, PlayerPrefs.GetInt("ShowCredits"));
 	}

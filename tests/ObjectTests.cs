@@ -65,6 +65,11 @@ public class ObjectTests
 		Walk(game, 2, 13);
 		Assert.Equal(new Vector3(0, 0, 13), Game.DwarfTile);
 
+		// The chasm runs the room's length: no way round the bridge
+		Walk(game, 2, 11);
+		Assert.Equal(new Vector3(0, 0, 11), Game.DwarfTile);
+		Walk(game, 0, 13);
+
 		// The bridge rises; a click while it moves is ignored; then the lane across it is open
 		game.Tile(-2, 14);
 		game.Wait(2.5f);
@@ -150,7 +155,7 @@ public class ObjectTests
 	public void TrapsAndFountains()
 	{
 		Game game = Game.Level(1);
-		EnterFountainRoom(game);
+		game.EnterFountainRoom();
 		Walk(game, 12, 13);
 		Renderer[] fireballs = { Game.Object("Fireball 1").renderer, Game.Object("Fireball 2").renderer };
 		List<int> shots = new List<int>(), frames = new List<int>();
@@ -187,7 +192,7 @@ public class ObjectTests
 	public void ScenePieces()
 	{
 		Game game = Game.Level(1);
-		EnterFountainRoom(game);
+		game.EnterFountainRoom();
 		AnimationState dead = Game.Object("Dead Guard").animation["dead"];
 		Assert.Equal(1, dead.normalizedTime);
 		Assert.False(dead.enabled);
@@ -221,7 +226,7 @@ public class ObjectTests
 
 		// Round by the north rooms into Room 1, 0; the skeleton's key is spent on that door from the corridor
 		game.GoThrough("Dungeon/Corridors/Corridor horizontal 0, 0/Door West");
-		EnterFountainRoom(game);
+		game.EnterFountainRoom();
 		game.GoThrough("Dungeon/Rooms/Room 1, 1/Door South");
 		game.GoThrough("Dungeon/Corridors/Corridor vertical 1, 0/Door South");
 		game.Press("Submit");
@@ -260,8 +265,13 @@ public class ObjectTests
 		game.GoThrough("Dungeon/Corridors/Corridor vertical 0, 0/Door North");
 		Lever lever = Game.Get<Lever>("Lever");
 		GameObject[] planes = { lever.CollisionPlane1, lever.CollisionPlane2, lever.CollisionPlane3, lever.CollisionPlane4 };
-		// The one open plane (layer 0) for each quarter turn: 90 south, 180 west, 270 north, 0 east
-		int[] open = { 2, 3, 0, 1 };
+		// Lying along the chasm at 90 it takes nobody across: he steps on it from the west, its east side is closed
+		Walk(game, 0, 13);
+		Walk(game, 2, 13);
+		Assert.Equal(new Vector3(1, 0, 13), Game.DwarfTile);
+
+		// The one closed plane (layer 22) of the corner shape for each quarter turn: 180 south, 270 west, 0 north, 90 east
+		int[] closed = { 2, 3, 0, 1 };
 		for (int turn = 0; turn < 4; turn++)
 		{
 			game.Tile(-2, 14);
@@ -269,9 +279,12 @@ public class ObjectTests
 			game.Tile(-2, 14);
 			Assert.Equal(turn % 2 == 0, lever.Activated);
 			game.Wait(4);
-			Assert.Equal(90 * ((turn + 1) % 4), lever.BridgeObject.transform.eulerAngles.y, 1);
-			for (int i = 0; i < 4; i++) Assert.Equal(i == open[turn] ? 0 : 22, planes[i].layer);
+			Assert.Equal(90 * ((turn + 2) % 4), lever.BridgeObject.transform.eulerAngles.y, 1);
+			for (int i = 0; i < 4; i++) Assert.Equal(i == closed[turn] ? 22 : 0, planes[i].layer);
 		}
+
+		// Turned across it, it takes him over
+		game.CrossChasm();
 	}
 
 	// ---------------------------------------------------------------- Helpers
@@ -294,15 +307,6 @@ public class ObjectTests
 		Walk(game, 0, -1);
 		game.Tile(-2, -2);
 		game.Wait(1.5f);
-	}
-
-	// Through Room 0, 1 into Room 1, 1 (shooter, fountain, dead guard, torch)
-	static void EnterFountainRoom(Game game)
-	{
-		game.GoThrough("Dungeon/Rooms/Room 0, 0/Door North");
-		game.GoThrough("Dungeon/Corridors/Corridor vertical 0, 0/Door North");
-		game.GoThrough("Dungeon/Rooms/Room 0, 1/Door East");
-		game.GoThrough("Dungeon/Corridors/Corridor horizontal 0, 1/Door East");
 	}
 
 	// Attacks the skeleton on each of the dwarf's turns until it falls, then closes the event text
