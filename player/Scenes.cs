@@ -426,7 +426,6 @@ public static class Scenes
 		levelEvents.BreakableEventParameters = new int[] { 4 };
 		levelEvents.BreakableEventDone = new bool[1];
 
-
 		// The map view
 		GameObject minimap = Obj("Minimap View");
 		Minimap minimapScript = minimap.AddComponent<Minimap>();
