@@ -316,7 +316,8 @@ public static class Scenes
 		generator.maxVerRooms = 2;
 		// The boss teleports half a tile from a room's centre: his levels' rooms are of even size, so he lands on a tile
 		generator.MinRoomSize = bossLevel ? 6 : 5;
-		generator.MaxRoomSize = 7;
+		generator.MaxRoomSize = 6;
+		generator.MaxCorridorSize = 3;
 		Prefabs(generator);
 
 		GameObject managerObject = Obj("Dungeon Manager");

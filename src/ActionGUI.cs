@@ -88,6 +88,11 @@ public class ActionGUI : MonoBehaviour
 								monsterScript.InventoryList.RemoveAt(i);
 								monsterScript.InventoryListParameter.RemoveAt(i);
 							}
+							if (parentObject.tag=="TreasureChest" && treasureChestScript.State==TreasureChestState.open && i < treasureChestScript.InventoryList.Count) {
+								gameObject.GetComponent<InGameGUI>().SpawnItem(parentObject, treasureChestScript.InventoryList[i], treasureChestScript.InventoryListParameter[i]);
+								treasureChestScript.InventoryList.RemoveAt(i);
+								treasureChestScript.InventoryListParameter.RemoveAt(i);
+							}
 							break;
 				
 						case PlayerAction.unlocktreasurechest:

@@ -49,6 +49,19 @@ public class CombatTests
 		return game;
 	}
 
+	// In Room 1, 0 his last point takes him beside its barrel
+	static Game BesideTheBarrel()
+	{
+		Game game = Game.Level(1);
+		game.EnterSkeletonRoom();
+		game.Tile(11, 0);
+		game.Wait(1);
+		game.Tile(10, 0);
+		game.Wait(1);
+		game.Tile(10, -2);
+		return game;
+	}
+
 	[Fact]
 	public void Combat()
 	{
@@ -99,16 +112,9 @@ public class CombatTests
 	[Fact]
 	public void ActionIcons()
 	{
-		Game game = Game.Level(1);
-		game.EnterSkeletonRoom();
-
 		// His last point takes him beside the barrel with none left to strike: the Break icon stays over it into his
 		// next turn, and a click on it breaks the barrel
-		game.Tile(11, 0);
-		game.Wait(1);
-		game.Tile(10, 0);
-		game.Wait(1);
-		game.Tile(10, -2);
+		Game game = BesideTheBarrel();
 		game.Wait(6);
 		Breakable barrel = Game.Get<Breakable>("Room 1, 0/Barrel");
 		Assert.False(barrel.Broken);
@@ -136,6 +142,16 @@ public class CombatTests
 		Assert.Empty(Skeleton.InventoryList);
 		Assert.Empty(Skeleton.InventoryListParameter);
 		Assert.Equal(2, Game.Dwarf.InventoryListCounter[Game.Dwarf.InventoryList.IndexOf(InventoryItem.healingpotion)]);
+
+		// A click on the Break icon in the monsters' turn, with no point to strike, does nothing: his next blow
+		// still strikes the skeleton
+		game = BesideTheBarrel();
+		game.Wait(0.5f);
+		game.ClickOn("Break Icon");
+		game.Wait(5.5f);
+		Strike(game, Skeleton);
+		Assert.Equal(MonsterState.dead, Skeleton.State);
+		Assert.False(Game.Get<Breakable>("Room 1, 0/Barrel").Broken);
 	}
 
 	[Fact]
@@ -147,12 +163,12 @@ public class CombatTests
 		game.Tile(11, 0);
 		game.Wait(1);
 
-		// 6 less his shield 1: below 75 % Rosswode teleports out of the hall, onto a tile of Room 1, 1
+		// 6 less his shield 1: below 75 % Rosswode teleports out of the hall, onto a tile of Room 2, 0
 		Monster boss = Boss;
 		Strike(game, boss);
 		Assert.Equal(7, boss.HealthPoints);
-		Assert.Equal("Room 1, 1", boss.transform.parent.name);
-		Assert.Equal(new Vector3(12, 0, 12), boss.transform.position);
+		Assert.Equal("Room 2, 0", boss.transform.parent.name);
+		Assert.Equal(new Vector3(23, 0, -1), boss.transform.position);
 		Assert.False(boss.gameObject.active);
 		game.Wait(4);
 
@@ -162,21 +178,19 @@ public class CombatTests
 		Assert.True(music.isPlaying);
 		Strike(game, Skeleton);
 		game.Press("Submit");
-		game.GoThrough("Dungeon/Rooms/Room 1, 0/Door North");
-		game.GoThrough("Dungeon/Corridors/Corridor vertical 1, 0/Door North");
+		game.GoThrough("Dungeon/Rooms/Room 1, 0/Door East");
+		game.GoThrough("Dungeon/Corridors/Corridor horizontal 1, 0/Door East");
 		Assert.False(music.isPlaying);
 
 		// He comes to the dwarf; 6 less his shield: below 25 % back to the hall
 		EndTurn(game);
 		game.Wait(4);
-		game.Tile(13, 10);
-		game.Wait(1);
 		Strike(game, boss);
 		Assert.Equal(2, boss.HealthPoints);
 		Assert.Equal("Room 1, 0", boss.transform.parent.name);
 		Assert.Equal(new Vector3(12, 0, 0), boss.transform.position);
-		game.GoThrough("Dungeon/Rooms/Room 1, 1/Door South");
-		game.GoThrough("Dungeon/Corridors/Corridor vertical 1, 0/Door South");
+		game.GoThrough("Dungeon/Rooms/Room 2, 0/Door West");
+		game.GoThrough("Dungeon/Corridors/Corridor horizontal 1, 0/Door West");
 		EndTurn(game);
 		game.Wait(4);
 		game.Tile(boss.transform.position.x, boss.transform.position.z);
@@ -295,5 +309,15 @@ public class CombatTests
 		Strike(game, Boss);
 		Assert.Equal(0, Game.Dwarf.ActionPoints);
 		Assert.Equal(GameModeOption.monsterturn, Game.Gui.GameMode);
+
+		// A monster whose first step is barred, with no other way to turn, ends its turn with all its points
+		game = Game.Level(1);
+		game.EnterSkeletonRoom();
+		Skeleton.transform.position = new Vector3(13, 0, 0);
+		Game.Object("Room 1, 0/Barrel").transform.position = new Vector3(12, 0, 0);
+		EndTurn(game);
+		game.Wait(1);
+		Assert.Equal(GameModeOption.playerturn, Game.Gui.GameMode);
+		Assert.Equal(3, Skeleton.ActionPoints);
 	}
 }

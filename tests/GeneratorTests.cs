@@ -33,7 +33,7 @@ public class GeneratorTests
 		foreach (GameObject room in GameObject.FindGameObjectsWithTag("Room"))
 		{
 			Vector3 size = room.transform.FindChild("Room " + room.GetComponent<RoomManager>().RoomNumber + " Collision Object").localScale;
-			Assert.InRange(size.x, generator.MinRoomSize, generator.MaxRoomSize - 1);
+			Assert.InRange(size.x, generator.MinRoomSize, generator.MaxRoomSize);
 		}
 		Assert.Contains(GameObject.FindGameObjectsWithTag("Monster"), monster => monster.name == "Werewolf in Room 2, 1");
 
@@ -77,5 +77,13 @@ public class GeneratorTests
 		Assert.False(Game.Object("Dungeon/Minimap/Room 1, 1").renderer.enabled);
 		game = Game.Level(2, false);
 		Assert.False(Game.Object("Dungeon/Minimap/Corridor vertical 0, 0").renderer.enabled);
+
+		// Saved from a smaller dungeon, the states that are there come back and the rest are hidden, found and saved
+		PlayerPrefsX.SetBoolArray("Minimap Object States Level 2", new bool[] { false });
+		game = Game.Level(2, false);
+		Assert.False(Game.Object("Dungeon/Minimap/Room 1, 1").renderer.enabled);
+		game.GoThrough("Dungeon/Rooms/Room 0, 0/Door North");
+		game = Game.Level(2, false);
+		Assert.True(Game.Object("Dungeon/Minimap/Corridor vertical 0, 0").renderer.enabled);
 	}
 }

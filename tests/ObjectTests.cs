@@ -149,6 +149,10 @@ public class ObjectTests
 		Assert.Equal(PlayerLoadOut.dualaxe, Game.Dwarf.LoadOut);
 		game.ClickOn("Shield");
 		Assert.Equal(PlayerLoadOut.axeshield, Game.Dwarf.LoadOut);
+
+		// The card played stays played after a reload
+		Game.Level(1, false);
+		Assert.Empty(Game.Dwarf.BattleCardList);
 	}
 
 	[Fact]

@@ -39,7 +39,7 @@ namespace UnityEngine
 			pos += dt * clip.frequency;
 			if (pos < clip.samples) return;
 			if (loop && clip.samples > 0) pos %= clip.samples;
-			else { pos = clip.samples; playing = false; }
+			else { pos = 0; playing = false; }
 		}
 
 		internal override void CopyFrom(Component src, Cloner c)

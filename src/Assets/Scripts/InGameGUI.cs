@@ -1218,7 +1218,7 @@ public class InGameGUI : MonoBehaviour {
 		
 		CheckForMonsters();
 		
-		if (Monsters.Length > 0) {
+		if (CombatMode) {
 			SetGameMode(GameModeOption.monsterturn);
 		}
 	}

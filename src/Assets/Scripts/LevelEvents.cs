@@ -181,7 +181,8 @@ public class LevelEvents : MonoBehaviour
 	
 	public void LoadEventData(int Level)
 	{
-		if(PlayerPrefs.HasKey("Room Events Level " + Level))
+		if(PlayerPrefs.HasKey("Room Events Level " + Level) || PlayerPrefs.HasKey("Monster Events Level " + Level) ||
+			PlayerPrefs.HasKey("Chest Events Level " + Level) || PlayerPrefs.HasKey("Breakable Events Level " + Level))
 		{
 			RoomEventDone = PlayerPrefsX.GetBoolArray("Room Events Level " + Level);
 			MonsterEventDone = PlayerPrefsX.GetBoolArray("Monster Events Level " + Level);
@@ -192,7 +193,8 @@ public class LevelEvents : MonoBehaviour
 	
 	public void ClearEventData(int Level)
 	{
-		if(PlayerPrefs.HasKey("Room Events Level " + Level))
+		if(PlayerPrefs.HasKey("Room Events Level " + Level) || PlayerPrefs.HasKey("Monster Events Level " + Level) ||
+			PlayerPrefs.HasKey("Chest Events Level " + Level) || PlayerPrefs.HasKey("Breakable Events Level " + Level))
 		{
 			PlayerPrefs.DeleteKey("Room Events Level " + Level);
 			PlayerPrefs.DeleteKey("Monster Events Level " + Level);

@@ -123,6 +123,7 @@ public class MainMenuGUI : MonoBehaviour {
 			CreditsDuration += CreditsTextOffset[i];
 		}
 		CreditsDuration += (Screen.height - 400);
+		guiScale = utilsScript.GUIScale();
 		creditsTop = Screen.height + 25*guiScale;
 		
 		if(PlayerPrefs.HasKey("ShowCredits")) {

@@ -1128,7 +1128,7 @@ public class PlayerControls : MonoBehaviour
 						{
 							LookAtTarget(TargetObject);
 						}
-						if (InventoryList.Contains (doorScript.RequiredKey))
+						if (CheckAndUnlock (doorScript.RequiredKey))
 						{
 							doorScript.SetState(DoorState.open);
 						}
@@ -1589,7 +1589,7 @@ public class PlayerControls : MonoBehaviour
 	
 	public void BreakObject()
 	{
-		breakingObject = true;
+		breakingObject = !inGameGUIScript.CombatMode || ActionPoints >= AttackCost;
 		Attack();
 	}
 	
@@ -1871,6 +1871,7 @@ public class PlayerControls : MonoBehaviour
 						InventoryListCounter.RemoveAt(i);
 						InventoryListParameter.RemoveAt(i);
 					}
+					break;
 				}
 			}
 		}
@@ -2027,6 +2028,12 @@ public class PlayerControls : MonoBehaviour
 					PlayerPrefsX.SetIntArray ("Player Inventory List Counter " + Level, InventoryListCounter.ToArray());
 					PlayerPrefsX.SetIntArray ("Player Inventory List Parameter " + Level, InventoryListParameter.ToArray());
 				}
+				else
+				{
+					PlayerPrefsX.SetIntArray ("Player Inventory List " + Level, tempInventoryArray);
+					PlayerPrefsX.SetIntArray ("Player Inventory List Counter " + Level, InventoryListCounter.ToArray());
+					PlayerPrefsX.SetIntArray ("Player Inventory List Parameter " + Level, InventoryListParameter.ToArray());
+				}
 				
 				PlayerPrefs.SetInt ("Player Gold " + Level, Gold);
 				
@@ -2036,6 +2043,11 @@ public class PlayerControls : MonoBehaviour
 					{
 						tempBattleCardArray[i] = (int)BattleCardList[i];
 					}
+					PlayerPrefsX.SetIntArray ("Player Battle Card List " + Level, tempBattleCardArray);
+					PlayerPrefsX.SetIntArray ("Player Battle Card List Counter " + Level, BattleCardListCounter.ToArray());
+				}
+				else
+				{
 					PlayerPrefsX.SetIntArray ("Player Battle Card List " + Level, tempBattleCardArray);
 					PlayerPrefsX.SetIntArray ("Player Battle Card List Counter " + Level, BattleCardListCounter.ToArray());
 				}
@@ -2058,6 +2070,12 @@ public class PlayerControls : MonoBehaviour
 				PlayerPrefsX.SetIntArray ("Player Inventory List Counter", InventoryListCounter.ToArray());
 				PlayerPrefsX.SetIntArray ("Player Inventory List Parameter", InventoryListParameter.ToArray());
 			}
+			else
+			{
+				PlayerPrefsX.SetIntArray ("Player Inventory List", tempInventoryArray);
+				PlayerPrefsX.SetIntArray ("Player Inventory List Counter", InventoryListCounter.ToArray());
+				PlayerPrefsX.SetIntArray ("Player Inventory List Parameter", InventoryListParameter.ToArray());
+			}
 			
 			PlayerPrefs.SetInt ("Player Gold", Gold);
 			
@@ -2067,6 +2085,11 @@ public class PlayerControls : MonoBehaviour
 				{
 					tempBattleCardArray[i] = (int)BattleCardList[i];
 				}
+				PlayerPrefsX.SetIntArray ("Player Battle Card List", tempBattleCardArray);
+				PlayerPrefsX.SetIntArray ("Player Battle Card List Counter", BattleCardListCounter.ToArray());
+			}
+			else
+			{
 				PlayerPrefsX.SetIntArray ("Player Battle Card List", tempBattleCardArray);
 				PlayerPrefsX.SetIntArray ("Player Battle Card List Counter", BattleCardListCounter.ToArray());
 			}

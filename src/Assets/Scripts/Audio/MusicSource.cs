@@ -36,7 +36,7 @@ public class MusicSource : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if(playNextTrack && audio.timeSamples == audio.clip.samples)
+		if(playNextTrack && !audio.isPlaying)
 		{
 			playNextTrack = false;
 			
@@ -52,6 +52,7 @@ public class MusicSource : MonoBehaviour {
 	
 	public void StopTrack()
 	{
+		playNextTrack = false;
 		audio.Stop();
 	}
 	

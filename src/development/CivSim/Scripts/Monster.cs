@@ -217,7 +217,7 @@ public class Monster : MonoBehaviour {
 				LightningModel.renderer.material = LightningMaterials[currentLightningMaterial];
 				LightningLight.intensity = Random.Range( 2f, 4f );
 				LightningLight.range = Random.Range( 2f, 3f );
-				lightningTimer -= 0.05f;
+				lightningTimer -= 0.1f;
 			}
 		}
 		
@@ -344,7 +344,9 @@ public class Monster : MonoBehaviour {
 									SetState( MonsterState.combatstance );
 								} else {
 									transform.position = new Vector3( transform.position.x, transform.position.y, tweenTargetPositionRounded.z );
-									ActionPoints -= MovementCost;
+									if( ActionPoints >= DefensiveActions + MovementCost ){
+										ActionPoints -= MovementCost;
+									}
 									CheckNavigation( playerPositionRounded );
 								}
 							} else {
@@ -652,6 +654,7 @@ public class Monster : MonoBehaviour {
 			xFirst = !xFirst;
 			SetOrientation();
 		} else {
+			moveThisTurn = false;
 			EndTurn();	
 		}
 		

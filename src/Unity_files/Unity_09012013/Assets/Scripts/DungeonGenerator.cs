@@ -609,8 +609,8 @@ public class DungeonGenerator : MonoBehaviour {
 
 	private Vector3 RandomRoomSize (int minW, int maxW) {
 		
-		int xScale = Random.Range(minW, maxW);
-		int zScale = Random.Range(minW, maxW);
+		int xScale = Random.Range(minW, maxW + 1);
+		int zScale = Random.Range(minW, maxW + 1);
 		
 		return new Vector3 (xScale, 0f, zScale);
 		
@@ -677,7 +677,8 @@ public class DungeonGenerator : MonoBehaviour {
 	public void LoadMinimapData() {
 		MinimapObjectStates = new bool[MinimapObjects.Length];
 		if(MinimapObjects.Length > 0 && PlayerPrefs.HasKey("Minimap Object States Level " + Level)) {
-			MinimapObjectStates = PlayerPrefsX.GetBoolArray("Minimap Object States Level " + Level);
+			bool[] loadedStates = PlayerPrefsX.GetBoolArray("Minimap Object States Level " + Level);
+			System.Array.Copy(loadedStates, MinimapObjectStates, Mathf.Min(loadedStates.Length, MinimapObjectStates.Length));
 		}
 	}
 }
