@@ -50,7 +50,7 @@ public static class Assets
 		Material material;
 		if (!materials.TryGetValue(name, out material))
 		{
-			material = new Material();
+			material = new Material(Shader.Find("Diffuse"));
 			material.name = name;
 			materials[name] = material;
 		}
@@ -88,7 +88,7 @@ public static class Assets
 	public static Renderer Model(GameObject go, string material)
 	{
 		Renderer renderer = go.AddComponent<MeshRenderer>();
-		renderer.material = new Material();
+		renderer.material = new Material(Shader.Find("Diffuse"));
 		renderer.material.name = material;
 		return renderer;
 	}

@@ -88,7 +88,7 @@ public static class Scenes
 		dwarf.transform.parent = dwarfParent.transform;
 
 		GameObject gui = Obj("GUI");
-		gui.AddComponent<GUIText>().material = new Material();
+		gui.AddComponent<GUIText>().material = new Material(Shader.Find("GUI/Text Shader"));
 		AudioSource confirm = Sound(gui, Clip("Confirm"));
 		AudioSource cancel = Sound(gui, Clip("Cancel"));
 		MainMenuGUI menu = gui.AddComponent<MainMenuGUI>();
@@ -602,8 +602,10 @@ public static class Scenes
 		floor.position = new Vector3((west + x - 0.5f) / 2, 0, floor.position.z);
 		floor.localScale = new Vector3(x - 0.5f - west, 1, north - south);
 		GameObject eastFloor = Place(Obj("Floor East"), room, (x + 0.5f + east) / 2, 0, floor.position.z);
+		eastFloor.AddComponent<MeshFilter>().mesh = Quad();
+		eastFloor.transform.localScale = new Vector3(east - x - 0.5f, 1, north - south);
 		Model(eastFloor, "Floor");
-		Box(eastFloor, GroundLayer, new Vector3(0, -0.05f, 0), new Vector3(east - x - 0.5f, 0.1f, north - south));
+		Box(eastFloor, GroundLayer, new Vector3(0, -0.05f, 0), new Vector3(1, 0.1f, 1));
 		Box(Place(Obj("Chasm South"), room, x, 0, (south + z - 0.5f) / 2), InvisibleColliderLayer, new Vector3(0, 0.5f, 0), new Vector3(1, 1, z - 0.5f - south));
 		Box(Place(Obj("Chasm North"), room, x, 0, (north + z + 0.5f) / 2), InvisibleColliderLayer, new Vector3(0, 0.5f, 0), new Vector3(1, 1, north - z - 0.5f));
 	}

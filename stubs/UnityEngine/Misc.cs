@@ -100,11 +100,17 @@ namespace UnityEngine
 		internal override void CopyFrom(Component src, Cloner c) { base.CopyFrom(src, c); Light s = (Light)src; intensity = s.intensity; range = s.range; color = s.color; }
 	}
 
+	public class Shader : Object
+	{
+		public static Shader Find(string name) { return new Shader { objName = name }; }
+	}
+
 	public class Material : Object
 	{
 		public Color color = Color.white;
 		public Texture mainTexture;
-		public Material() { }
+		public Shader shader;
+		public Material(Shader shader) { this.shader = shader; }
 	}
 
 	public class Renderer : Component
