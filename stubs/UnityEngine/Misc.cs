@@ -109,8 +109,7 @@ namespace UnityEngine
 	{
 		public Color color = Color.white;
 		public Texture mainTexture;
-		public Shader shader;
-		public Material(Shader shader) { this.shader = shader; }
+		public Material(Shader shader) { }
 	}
 
 	public class Renderer : Component
