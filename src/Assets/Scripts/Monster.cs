@@ -812,7 +812,7 @@ public class Monster : MonoBehaviour {
 		previousLoadOut = LoadOut;
 	}
 	
-	private void SetWeapons( bool LMW, bool RMW, bool LRW, bool RRW, string leftright, bool RW, int number ){
+	private void SetWeapons( bool LMW, bool RMW, bool LRW, bool RRW, string leftright, bool RW, int attackNumber ){
 		if( LeftMeleeWeapon != null && LeftMeleeWeapon.GetComponent<Weapon>() != null ){
 			LeftMeleeWeapon.GetComponent<Weapon>().SetActive( LMW );
 		}
@@ -873,7 +873,7 @@ public class Monster : MonoBehaviour {
 			ExtraArmor = 1;
 		}
 		
-		if( number == 1 ){
+		if( attackNumber == 1 ){
 			warmUpTime = WarmUpTimeAttack1;
 			coolDownTime = CoolDownTimeAttack1;
 		} else {

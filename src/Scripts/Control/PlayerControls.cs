@@ -145,24 +145,24 @@ public class PlayerControls : MonoBehaviour
 	{
 		useGUILayout = false;
 		
-		GameObject obj = GameObject.Find("In-Game GUI");
-		if (obj != null)
+		GameObject inGameGUIObject = GameObject.Find("In-Game GUI");
+		if (inGameGUIObject != null)
 		{
-			inGameGUIScript = obj.GetComponent<InGameGUI>();
-			combatActionGUIScript = obj.GetComponent<CombatActionGUI>();	
+			inGameGUIScript = inGameGUIObject.GetComponent<InGameGUI>();
+			combatActionGUIScript = inGameGUIObject.GetComponent<CombatActionGUI>();	
 		}
 		
-		GameObject obj2 = GameObject.Find("LevelEvents");
-		if (obj2 != null)
+		GameObject levelEventsObject = GameObject.Find("LevelEvents");
+		if (levelEventsObject != null)
 		{
-			levelEventsScript = obj2.GetComponent<LevelEvents>();
+			levelEventsScript = levelEventsObject.GetComponent<LevelEvents>();
 			levelEvents = true;
 		}
 		
-		GameObject obj3 = GameObject.Find("GameDataManager");
-		if (obj3)
+		GameObject gameDataManagerObject = GameObject.Find("GameDataManager");
+		if (gameDataManagerObject)
 		{
-			utilsScript = obj3.GetComponent<Utils>();
+			utilsScript = gameDataManagerObject.GetComponent<Utils>();
 		}
 		
 		adjacentTileVector = new Vector3[4];
@@ -315,10 +315,10 @@ public class PlayerControls : MonoBehaviour
 				if (State == PlayerState.combatstance || State == PlayerState.walk)
 				{
 					int i = 0;
-					bool b = false;
+					bool touchHandled = false;
 					while (i < Input.touchCount)
 					{ 
-						if (!b)
+						if (!touchHandled)
 						{
 							if (Input.GetTouch(i).phase == TouchPhase.Began)
 							{
@@ -330,7 +330,7 @@ public class PlayerControls : MonoBehaviour
 								{
 									touchRay = Camera.main.ScreenPointToRay(touchVector);
 									CheckRay(touchRay, true);
-									b = true;
+									touchHandled = true;
 								}
 							
 								else
@@ -572,17 +572,17 @@ public class PlayerControls : MonoBehaviour
 				{
 					//This is a check to see if the player left clicked on an enemy
 					
-					Monster monsterMonsterScript;
+					Monster monsterScript;
 					if (rayHit.collider.gameObject.layer == 10)
 					{
-						monsterMonsterScript = rayHit.collider.gameObject.GetComponent<Monster>();
+						monsterScript = rayHit.collider.gameObject.GetComponent<Monster>();
 					}
 					else
 					{
-						monsterMonsterScript = rayHit.collider.transform.parent.gameObject.GetComponent<Monster>();
+						monsterScript = rayHit.collider.transform.parent.gameObject.GetComponent<Monster>();
 					}
 					
-					if (monsterMonsterScript.State != MonsterState.dead)
+					if (monsterScript.State != MonsterState.dead)
 					{
 						refreshView = true;
 						
