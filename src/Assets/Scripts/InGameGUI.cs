@@ -592,13 +592,11 @@ public class InGameGUI : MonoBehaviour {
 	Rect calculateRect(GameObject parentObject, float hOffset, int maxIcons) {
 		Vector3 parentScreenPoint = Camera.main.WorldToScreenPoint(parentObject.transform.position + new Vector3(0, hOffset, 0));
 	
-		Rect actionGUIRect = new Rect (
+		return new Rect (
 		parentScreenPoint.x - 32 * maxIcons * screenScale, 
 		Screen.height - parentScreenPoint.y - 64 * screenScale, 
 		64 * maxIcons * screenScale,
 		64 * screenScale);
-		
-		return actionGUIRect;
 	}
 	
 	// Called for rendering and handling GUI events

@@ -451,7 +451,7 @@ public class Monster : MonoBehaviour {
 		
 	void OnGUI () {
 		GUI.skin = DQSkin;
-		float uiScale = (float)Screen.height / 768.0f;
+		float uiScale = Screen.height / 768.0f;
 
 		if( inGameGUIScript != null && inGameGUIScript.CombatMode ) {
 			if( inGameGUIScript.GameMode == GameModeOption.playerturn || inGameGUIScript.GameMode == GameModeOption.monsterturn ) {
@@ -468,8 +468,8 @@ public class Monster : MonoBehaviour {
 			if( State != MonsterState.dead ){
 				Vector3 guiPosition = Camera.main.WorldToScreenPoint( transform.position + new Vector3( 0, BarHeightOffset, 0 ) );
 				
-				float width = (float)HealthPoints;
-				width = ( width / (float)MaxHealthPoints ) * ( 62.0f * uiScale );
+				float width = HealthPoints;
+				width = ( width / MaxHealthPoints ) * ( 62.0f * uiScale );
 				
 				GUI.DrawTexture( new Rect( guiPosition.x - ( 32 * uiScale ), Screen.height - guiPosition.y + ( 5f * uiScale ), 64 * uiScale, 8 * uiScale ), BarBGTexture );
 				GUI.DrawTexture( new Rect( guiPosition.x - ( 31 * uiScale ), Screen.height - guiPosition.y + ( 6 * uiScale ), width, 6 * uiScale ), HealthBarTexture, ScaleMode.ScaleAndCrop );
@@ -769,7 +769,6 @@ public class Monster : MonoBehaviour {
 	
 	private void LookAtTarget( GameObject tObject ){
 		if( tObject != null ){
-			Vector3 TargetRound = new Vector3( Mathf.Round( tObject.transform.position.x ), transform.position.y, Mathf.Round( tObject.transform.position.z ) );
 			transform.LookAt( new Vector3( Mathf.Round( tObject.transform.position.x ), transform.position.y, Mathf.Round( tObject.transform.position.z ) ) );
 		}
 	}

@@ -2112,8 +2112,7 @@ public class PlayerControls : MonoBehaviour
 			loadedHealthPoints = PlayerPrefs.GetFloat ("Player HealthPoints " + loadLevel);
 			loadedActionPoints = PlayerPrefs.GetInt ("Player ActionPoints " + loadLevel);
 			
-			int loadLoadOut = PlayerPrefs.GetInt("Player Load-Out " + loadLevel);
-			loadedLoadOut = (PlayerLoadOut)loadLoadOut;
+			loadedLoadOut = (PlayerLoadOut)PlayerPrefs.GetInt("Player Load-Out " + loadLevel);
 			LoadOut = loadedLoadOut;
 			
 			AncientArmor = PlayerPrefsX.GetBool("Player Armor " + loadLevel);
@@ -2137,14 +2136,13 @@ public class PlayerControls : MonoBehaviour
 			if (PlayerActive && loadLevel == PlayerPrefs.GetInt("Current Level"))
 			{		
 				transform.position = PlayerPrefsX.GetVector3 ("Player Position");
-				transform.eulerAngles = new Vector3(0.0f, (float)PlayerPrefs.GetInt ("Player Rotation"), 0.0f);
+				transform.eulerAngles = new Vector3(0.0f, PlayerPrefs.GetInt ("Player Rotation"), 0.0f);
 			}
 			
 			loadedHealthPoints = PlayerPrefs.HasKey ("Player HealthPoints") ? PlayerPrefs.GetFloat ("Player HealthPoints") : MaxHealthPoints;
 			loadedActionPoints = PlayerPrefs.HasKey ("Player ActionPoints") ? PlayerPrefs.GetInt ("Player ActionPoints") : MaxActionPoints;
 			
-			int loadLoadOut = PlayerPrefs.GetInt("Player Load-Out");
-			loadedLoadOut = (PlayerLoadOut)loadLoadOut;
+			loadedLoadOut = (PlayerLoadOut)PlayerPrefs.GetInt("Player Load-Out");
 			LoadOut = loadedLoadOut;
 		
 			AncientArmor = PlayerPrefsX.GetBool("Player Armor");

@@ -130,7 +130,7 @@ public class EndBossLevelEvents : MonoBehaviour {
             if (Level == 9) {
 
                 // Perform outro sequence.
-                base.audio.PlayOneShot(DeathCry);
+                audio.PlayOneShot(DeathCry);
                 Particles.transform.position = EndBoss.gameObject.transform.position + new Vector3(0,1,0);
                 Particles.Emit();
 
