@@ -55,7 +55,7 @@ public class ActionGUI : MonoBehaviour
 					}
 				} else if (parentObject.tag=="TreasureChest") {
 					if (treasureChestScript.State==TreasureChestState.locked) {
-						curIconTexture = inventoryScript.IconTexture[3];
+						curIconTexture = inventoryScript.IconTexture[(int)InventoryItem.key];
 					}
 				} else {
 					curIconTexture = IconTexture[(int)playerActions[i]];

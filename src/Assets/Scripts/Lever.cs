@@ -108,7 +108,7 @@ public class Lever : MonoBehaviour
 		
 		switch(AnimationState)
 		{
-			case 0:
+			case (int)LeverState.idle:
 				// 0 = idle
 				
 				// On lever flip
@@ -245,7 +245,7 @@ public class Lever : MonoBehaviour
 						SetRotationCollisionPlanes(BridgeObject.transform.eulerAngles.y);
 					}
 					PreviouslyActivated = Activated;
-					AnimationState = 0;
+					AnimationState = (int)LeverState.idle;
 				}
 				
 				break;

@@ -2151,7 +2151,7 @@ public class PlayerControls : MonoBehaviour
 				SwitchToAncientArmor();
 			}
 			
-			loadedInventoryArray = PlayerPrefsX.GetIntArray ("Player Inventory List", 8, 1);
+			loadedInventoryArray = PlayerPrefsX.GetIntArray ("Player Inventory List", (int)InventoryItem.axe, 1);
 			loadedInventoryCounterArray = PlayerPrefsX.GetIntArray("Player Inventory List Counter", 1, (loadLevel >= 5) ? 2 : 1);
 			loadedInventoryParameterArray = PlayerPrefsX.GetIntArray("Player Inventory List Parameter", 0, 1);
 		

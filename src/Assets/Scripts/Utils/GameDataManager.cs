@@ -112,7 +112,7 @@ public class GameDataManager : MonoBehaviour {
         PlayerRotation = PlayerPrefs.HasKey("Player Rotation") ? PlayerPrefs.GetInt("Player Rotation") : 90; // West.
 
         // Player Load-Out.
-        Player_LoadOut = (PlayerLoadOut)(PlayerPrefs.HasKey("Player Load-Out") ? PlayerPrefs.GetInt("Player Load-Out") : 0);
+        Player_LoadOut = (PlayerLoadOut)(PlayerPrefs.HasKey("Player Load-Out") ? PlayerPrefs.GetInt("Player Load-Out") : (int)PlayerLoadOut.axe);
 
         // Player HealthPoints.
         PlayerHealthPoints = PlayerPrefs.HasKey("Player HealthPoints") ? PlayerPrefs.GetFloat("Player HealthPoints") : 10;
@@ -121,7 +121,7 @@ public class GameDataManager : MonoBehaviour {
         PlayerActionPoints = PlayerPrefs.HasKey("Player ActionPoints") ? PlayerPrefs.GetInt("Player ActionPoints") : 3;
 
         // Player InventoryList.
-        PlayerInventoryList = PlayerPrefsX.GetIntArray("Player Inventory List", 8, 1);
+        PlayerInventoryList = PlayerPrefsX.GetIntArray("Player Inventory List", (int)InventoryItem.axe, 1);
         PlayerInventoryListCounter = PlayerPrefsX.GetIntArray("Player Inventory List Counter", 1, 1);
         PlayerInventoryListParameter = PlayerPrefsX.GetIntArray("Player Inventory List Parameter", 0, 1);
 
