@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Linq;
 using Xunit;
 
-// Jobs 6, 7 and 18: combat, the action icons, the boss levels (InGameGUI, PlayerControls, Monster, ActionGUI,
+// Combat, the action icons, the boss levels (InGameGUI, PlayerControls, Monster, ActionGUI,
 // CombatActionGUI, EndBossLevelEvents), and the rules of damage, armor, action points and turns they rest on
 public class CombatTests
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Xunit;
 
-// Job 20: the level designer's dungeon generator (DungeonGenerator), on the player's Level1 as built, before it starts
+// The level designer's dungeon generator (DungeonGenerator), on the player's Level1 as built, before it starts
 public class GeneratorTests
 {
 	static DungeonGenerator BuiltLevel()

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 3, 4, 5, 13, 14, 15, 16 and 17: a level's start, walking, doors and rooms, the map, the in-game menu,
+// A level's start, walking, doors and rooms, the map, the in-game menu,
 // saving and continuing, level events and music
 public class LevelTests
 {

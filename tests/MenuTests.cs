@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 1 and 2: the main menu and the credits (MainMenuGUI, Credits)
+// The main menu and the credits (MainMenuGUI, Credits)
 public class MenuTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Jobs 8-12, 19 and 21: chests, breakables, levers and bridges, the altar, the inventory, traps, scene pieces
+// Chests, breakables, levers and bridges, the altar, the inventory, traps, scene pieces
 public class ObjectTests
 {
 	[Fact]
